@@ -9,7 +9,7 @@ namespace DALFS
     public static class Helper
     {
 
-        public static string FindRecordByKey(string dataFilePath, string searchPattern, string indexFileName, int? fieldIndex, IndexingLevel level) {
+        public static string FindRecordByKey(string dataFilePath, string searchPattern, string indexFileName, int? fieldIndex = 0, IndexingLevel level = IndexingLevel.Single) {
             //شروع جستجو
             if(level == IndexingLevel.Single) {
                 int offset = SingleIndexFile.OffsetOfKey(searchPattern, indexFileName);

@@ -413,7 +413,7 @@ namespace DALFS
                 hadith.BookID = arrBHID[0];
 
                 Helper.FindTypedRecordsByKey(DataPath.BooksTBX, arrBHID[0], DataPath.Books_IDIndexFile, FileLookupType.EqualsAny, default(IndexingLevel), null,
-                    delegate(Book currentBook)
+                    (DelNotifyBook)delegate(Book currentBook)
                     {
                         hadith.BookName = currentBook.BookName;
                         hadith.Author = currentBook.Author;
@@ -424,7 +424,7 @@ namespace DALFS
             }             
             hadith.HadithID = arrBHID[1];
             Helper.FindTypedRecordsByKey(DataPath.HadithTBX, BHID, DataPath.Hadith_BHIDIndexFile, FileLookupType.EqualsAny, default(IndexingLevel), null,
-                delegate(Hadith currentHadith)
+                (DelNotifyHadith)delegate(Hadith currentHadith)
                 {
                     hadith.Taraf = Helper.TarafHadithMarfo3ByBHID(BHID);
                     hadith.ClusterID = currentHadith.ClusterID;
