@@ -124,7 +124,7 @@ namespace DALFS
         }
         public static int CompareMika(string value1, string value2)
         {
-            if (value2.Length < value1.Length) return -1;
+            if (value2.Length < value1.Length) return String.CompareOrdinal(value1, value2);
             string subStr = value2.Substring(0, value1.Length);
             return String.CompareOrdinal(value1, subStr);
         }

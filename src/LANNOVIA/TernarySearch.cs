@@ -122,7 +122,7 @@ namespace DALFS {
             {
                 parts = (End - Start) / 3;
                 if(parts == 0) {
-                    break;
+                    parts = 1;  // End - Start is 2: probe the middle line
                 }
                 lowerPart = Start + parts;
                 target = IndexFile.GetLineAtOffset(lowerPart, prop.FilePath, prop.LineLength).Trim();
@@ -131,18 +131,11 @@ namespace DALFS {
                 if(String.CompareOrdinal(target, prop.SearchPattern) == 0) {
                     Start = End = lowerPart;
                 } else {
-                    if(target.Length == prop.SearchPattern.Length)
-                        End = lowerPart;
-                    else {
-                        int cmpRes = CompareMika(target, prop.SearchPattern);
-                        if(cmpRes == 1)
-                            End = lowerPart;  // تعیین پیمایش پایان
-                        else if(cmpRes == -1) {
-                            Start = lowerPart; // تعیین پیمایش آغاز                             
-                        } else {
-                            End = lowerPart;
-                        }
-                    }
+                    int cmpRes = CompareMika(target, prop.SearchPattern);
+                    if(cmpRes == 1)
+                        End = lowerPart;  // تعیین پیمایش پایان
+                    else  // -1, or 0 for a key that is a proper prefix of the pattern: both sort before it
+                        Start = lowerPart; // تعیین پیمایش آغاز
                 }
             }
             target = IndexFile.GetLineAtOffset(Start, prop.FilePath, prop.LineLength).Trim();

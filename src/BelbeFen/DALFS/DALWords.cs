@@ -119,7 +119,7 @@ namespace DALFS
                 int recordsCount = IndexFile.ReadBinaryHeader(indexFilePath, ref recordSize);
 
                 // Getting Matching Offsets
-                for (int i = searchIndex; i < recordsCount; i++)
+                for (int i = searchIndex; i <= recordsCount; i++)
                 {
                     string ofkFilePath = indexFilePath.Replace(".ind", ".ofk").Replace("_IM.", "_MM.");
                     string currentLine = IndexFile.GetLineAtOffset(i, indexFilePath, recordSize).Trim();
