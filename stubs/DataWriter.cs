@@ -55,17 +55,8 @@ namespace DALFS.Stubs
         /// </summary>
         public static void WriteMultiIndex(string indPath, IList<string> keys, IList<int> offsets)
         {
-            var lines = new List<KeyValuePair<string, string>>();
             using (BinaryWriter bw = new BinaryWriter(File.Create(Path.ChangeExtension(indPath, ".ofk")), Encoding.UTF8))
-            {
-                foreach (var group in Group(keys, offsets))
-                {
-                    lines.Add(new KeyValuePair<string, string>(group.Key, bw.BaseStream.Position + "," + group.Count()));
-                    foreach (int offset in group)
-                        bw.Write(offset.ToString());
-                }
-            }
-            WriteIndex(indPath, lines);
+                WriteIndex(indPath, WriteGroups(bw, keys, offsets, offset => bw.Write(offset.ToString())));
         }
 
         /// <summary>
@@ -74,7 +65,6 @@ namespace DALFS.Stubs
         public static void WriteTable(string tblPath, IList<string> rows, int fieldIndex)
         {
             int rowLength = rows.Max(row => Encoding.UTF8.GetByteCount(row));
-            var lines = new List<KeyValuePair<string, string>>();
             using (FileStream tbl = File.Create(tblPath))
             using (BinaryWriter ofk = new BinaryWriter(File.Create(Path.ChangeExtension(tblPath, ".ofk"))))
             {
@@ -84,23 +74,24 @@ namespace DALFS.Stubs
                     Encoding.UTF8.GetBytes(row, 0, row.Length, bytes, 0);
                     tbl.Write(bytes, 0, rowLength);
                 }
-                var rowNumbers = Enumerable.Range(0, rows.Count).ToList();
-                foreach (var group in Group(rows.Select(row => row.Split('\t')[fieldIndex]).ToList(), rowNumbers))
-                {
-                    lines.Add(new KeyValuePair<string, string>(group.Key, ofk.BaseStream.Position + "," + group.Count()));
-                    foreach (int rowNumber in group)
-                        ofk.Write(rowNumber);
-                }
+                string[] keys = rows.Select(row => row.Split('\t')[fieldIndex]).ToArray();
+                WriteIndex(Path.ChangeExtension(tblPath, ".ind"), WriteGroups(ofk, keys, Enumerable.Range(0, rows.Count).ToList(), rowNumber => ofk.Write(rowNumber)));
             }
             File.WriteAllText(Path.ChangeExtension(tblPath, ".inf"), rowLength + "\n");
-            WriteIndex(Path.ChangeExtension(tblPath, ".ind"), lines);
         }
 
-        private static IEnumerable<IGrouping<string, int>> Group(IList<string> keys, IList<int> values)
+        // writes the values of each distinct key to the .ofk, and returns the index lines: key to "<position>,<count>"
+        private static List<KeyValuePair<string, string>> WriteGroups(BinaryWriter ofk, IList<string> keys, IList<int> values, Action<int> write)
         {
-            return keys.Select((key, i) => new KeyValuePair<string, int>(key, values[i]))
-                .GroupBy(pair => pair.Key, pair => pair.Value)
-                .OrderBy(group => group.Key, StringComparer.Ordinal);
+            var lines = new List<KeyValuePair<string, string>>();
+            var groups = keys.Select((key, i) => new KeyValuePair<string, int>(key, values[i])).GroupBy(pair => pair.Key, pair => pair.Value);
+            foreach (var group in groups)
+            {
+                lines.Add(new KeyValuePair<string, string>(group.Key, ofk.BaseStream.Position + "," + group.Count()));
+                foreach (int value in group)
+                    write(value);
+            }
+            return lines;
         }
 
         // the header "<lines>\t<width>" at byte 0, then line i at byte i * width, padded with spaces
