@@ -23,8 +23,8 @@ namespace Example
                 "1\tصحيح البخاري\tالبخاري\t256\t1\t1\t\t9\tدار طوق النجاة\tبيروت\t1\t\t\t1422",
                 "2\tصحيح مسلم\tمسلم\t261\t1\t1\t\t5\tدار إحياء التراث\tبيروت\t1\t\t\t1374");
             DataWriter.WriteRecordsAndIndex(folder, "Hadith", "Hadith_BHID", 0, false, "1_1\t10\t100\t5\t\t0", "1_2\t11\t101\t\t\t", "2_1\t10\t100\t5\t\t0");
-            DataWriter.WriteRecordsAndIndex(folder, "Taraf", "Taraf_ID", 0, true, "10\tإنما الأعمال بالنيات", "11\tبني الإسلام على خمس");
-            DataWriter.WriteRecordsAndIndex(folder, "Taraf", "Taraf_Text", 1, true, "10\tإنما الأعمال بالنيات", "11\tبني الإسلام على خمس");
+            int[] tarafOffsets = DataWriter.WriteRecordsAndIndex(folder, "Taraf", "Taraf_ID", 0, true, "10\tإنما الأعمال بالنيات", "11\tبني الإسلام على خمس");
+            DataWriter.WriteMultiIndex(Path.Combine(folder, "Taraf_Text.ind"), new[] { "إنما الأعمال بالنيات", "بني الإسلام على خمس" }, tarafOffsets);
             DataWriter.WriteRecordsAndIndex(folder, "Rawy", "Rawy_ID", 0, false, "1\t\tعمر بن الخطاب" + rawyTail, "2\t\tعلقمة بن وقاص" + rawyTail);
             DataWriter.WriteRecordsAndIndex(folder, "Sanad", "Sanad_ID", 0, false, "1\t1_1\t2,1\t\t0\t1");
             DataWriter.WriteRecordsAndIndex(folder, "HokmText", "HokmText_ID", 0, false, "1\tصحيح");

@@ -57,7 +57,7 @@ namespace DALFS.Tests
         [Fact]
         public void RecordsWhoseKeyStartsWithPrefix()
         {
-            string index = TestData.KeyIndex("Words", "ك", "كاتب", "كت", "كتاب", "كتب", "مكتب", "مكتوب", "ن");
+            string index = TestData.WordsIndex;
             Assert.Equal(3, TernarySearch.CompareStringFirstTernary("كت", 0, index));
             List<int> offsets = MultiIndexFile.ValueOfKeyStart("كت", index);
             Assert.Equal(new[] { "كت", "كتاب", "كتب" }, offsets.Select(offset => Helper.FindRecordByOffset(TestData.File("Words.tbx"), offset)).OrderBy(key => key, StringComparer.Ordinal));
@@ -124,8 +124,7 @@ namespace DALFS.Tests
         [Fact]
         public void SearchOfSortedRecordFile()
         {
-            int[] offsets = TestData.Write("Sorted", null, 0, false,
-                "1\ta", "2\tac", "3\tacb", "4\tacc", "5\tb", "6\tbab", "7\tbcb", "8\tc", "9\tcaa", "10\tcb");
+            int[] offsets = TestData.SortedOffsets;
             string path = TestData.File("Sorted.tbx");
             Assert.Equal(3, TernarySearchForTBX.CompareStringTernary("acc", offsets, 1, path));
             var properties = new TernaryProperties { FilePath = path, ColumnIndex = 1, SearchPattern = "caa" };

@@ -203,7 +203,7 @@ namespace DALFS.Tests
             string letters = TestData.KeyIndex("Letters", "aa", "ab", "ac", "ad", "ae", "af", "ag");
             Assert.Equal(4, TernarySearch.CompareStringFirstTernary("ad", 0, letters));
             Assert.Equal(7, TernarySearch.CompareStringFirstTernary("ag", 0, letters));
-            string arabic = TestData.KeyIndex("Arabic", "ك", "كاتب", "كت", "كتاب", "كتب", "مكتب", "مكتوب", "ن");
+            string arabic = TestData.WordsIndex;
             Assert.Equal(5, TernarySearch.CompareStringFirstTernary("كتب", 0, arabic));
             Assert.Equal(2, TernarySearch.CompareStringFirstTernary("b", 0, TestData.KeyIndex("Three", "a", "b", "c")));
         }
@@ -212,16 +212,15 @@ namespace DALFS.Tests
         public void PrefixSearchReachesLastLine()
         {
             Assert.Equal(2, MultiIndexFile.ValueOfKeyStart("1", TestData.KeyIndex("Numbers", "10", "11")).Count);
-            string arabic = TestData.KeyIndex("Arabic", "ك", "كاتب", "كت", "كتاب", "كتب", "مكتب", "مكتوب", "ن");
+            string arabic = TestData.WordsIndex;
             Assert.Single(MultiIndexFile.ValueOfKeyStart("ن", arabic));
         }
 
         [Fact]
         public void SortedRecordSearchGoesRightPastShorterField()
         {
-            int[] offsets = TestData.Write("Sorted2", null, 0, false,
-                "1\ta", "2\tac", "3\tacb", "4\tacc", "5\tb", "6\tbab", "7\tbcb", "8\tc", "9\tcaa", "10\tcb");
-            string path = TestData.File("Sorted2.tbx");
+            int[] offsets = TestData.SortedOffsets;
+            string path = TestData.File("Sorted.tbx");
             Assert.Equal(new[] { 2, 5, 6 }, new[] { "acb", "bab", "bcb" }.Select(pattern => TernarySearchForTBX.CompareStringTernary(pattern, offsets, 1, path)));
             Assert.Equal(-1, TernarySearchForTBX.CompareStringTernary("bb", offsets, 1, path));
         }
