@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using DataEntityLayer;
 using LANNOVIA;
@@ -83,6 +84,9 @@ namespace DALFS.Tests
             Helper.FindTypedRecordsByKey(DataPath.BooksTBX, "1", DataPath.Books_IDIndexFile, FileLookupType.ExactMatch, IndexingLevel.Single, null, (DelNotifyBook)books.Add);
             Assert.Equal("صحيح البخاري", books.Single().BookName);
             Assert.Equal(2, books[0].HadithCount);
+            // no key lesser than the first: nothing found, no crash
+            Helper.FindTypedRecordsByKey(DataPath.BooksTBX, "1", DataPath.Books_IDIndexFile, FileLookupType.Lesser, IndexingLevel.Single, null, (DelNotifyBook)books.Add);
+            Assert.Single(books);
 
             int[] offsets = TestData.Write("Alem", null, 0, false, "7\tأحمد\tابن حنبل\t2\tالعاشرة\t241\t9\t3\tثقة");
             var alems = new List<Alem>();
@@ -130,6 +134,8 @@ namespace DALFS.Tests
             var properties = new TernaryProperties { FilePath = path, ColumnIndex = 1, SearchPattern = "caa" };
             Assert.Equal(8, TernarySearchForTBX.Search(0, 9, properties, offsets));
             Assert.Equal(8, TernarySearchForTBX.SearchFirstOccurance(0, 9, properties, offsets));
+            properties.SearchPattern = "a";
+            Assert.Equal(0, TernarySearchForTBX.SearchFirstOccurance(0, 9, properties, offsets));
         }
 
         [Fact]
@@ -139,7 +145,11 @@ namespace DALFS.Tests
             var rows = new List<string>();
             TBLOperations.FindRecords(TestData.File("Table.tbl"), "1", TestData.File("Table.ind"), rows.Add);
             Assert.Equal(new[] { "1\tأ", "1\tج" }, rows);
-            Assert.Equal(new[] { 0, 2 }, TBLOperations.GetIdecies("1", 0, TestData.File("Table.ind")));
+            // the search has closed the table: it can be written again
+            DALFS.Stubs.DataWriter.WriteTable(TestData.File("Table.tbl"), new[] { "1\tأ", "2\tب", "1\tج" }, 0);
+            // the table's files are only read: another reader of the index does not stop the search
+            using (new FileStream(TestData.File("Table.ind"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal(new[] { 0, 2 }, TBLOperations.GetIdecies("1", 0, TestData.File("Table.ind")));
             rows.Clear();
             Assert.True(TBLOperations.OpenTBL(TestData.File("Table.tbl"), rows.Add));
             Assert.Equal(3, rows.Count);

@@ -47,13 +47,13 @@ namespace DALFS.Tests
             int one = SingleIndexFile.OffsetOfKey("1", books), two = SingleIndexFile.OffsetOfKey("2", books);
             Assert.Equal(new[] { two }, Helper.OffsetsByIndexKey(books, "1", FileLookupType.Greater, IndexingLevel.Single));
             Assert.Equal(new[] { one }, Helper.OffsetsByIndexKey(books, "2", FileLookupType.Lesser, IndexingLevel.Single));
-            Assert.Null(Helper.OffsetsByIndexKey(books, "1", FileLookupType.Lesser, IndexingLevel.Single));
+            Assert.Empty(Helper.OffsetsByIndexKey(books, "1", FileLookupType.Lesser, IndexingLevel.Single));
             Assert.Equal(new[] { one, two }, Helper.OffsetsByIndexKeys(books, new[] { "0", "5" }, FileLookupType.Range, IndexingLevel.Single));
             Assert.Null(Helper.OffsetsByIndexKeys(books, new[] { "0", "1", "5" }, FileLookupType.Range, IndexingLevel.Single));
 
             Assert.Single(Helper.OffsetsByIndexKey(clusters, "100", FileLookupType.Greater, IndexingLevel.Multi));
             Assert.Equal(2, Helper.OffsetsByIndexKey(clusters, "101", FileLookupType.Lesser, IndexingLevel.Multi).Count);
-            Assert.Null(Helper.OffsetsByIndexKey(clusters, "100", FileLookupType.Lesser, IndexingLevel.Multi));
+            Assert.Empty(Helper.OffsetsByIndexKey(clusters, "100", FileLookupType.Lesser, IndexingLevel.Multi));
             Assert.Null(Helper.OffsetsByIndexKeys(clusters, new[] { "100" }, FileLookupType.Range, IndexingLevel.Multi));
         }
 
@@ -90,6 +90,7 @@ namespace DALFS.Tests
             string mo3gam = "كتب\tمحيط\tفائق\tصحاح\tنهاية\tلسان\tتهذيب";
             Assert.Equal("لسان", ByOffsets<Mo3gamWord>("Mo3gam", Mo3gamWordAttributes.Lesan, list => (DelNotifyMo3gamWord)list.Add, mo3gam)[0].Lesan);
             Assert.Equal("تهذيب", ByOffsets<Mo3gamWord>("Mo3gam", Mo3gamWordAttributes.All, list => (DelNotifyMo3gamWord)list.Add, mo3gam)[0].Tahzeeb);
+            Assert.Null(ByOffsets<Mo3gamWord>("Mo3gam", Mo3gamWordAttributes.All, list => (DelNotifyMo3gamWord)list.Add, "كتب\tمحيط\tفائق\tصحاح\tنهاية\tلسان")[0]);
 
             SanadMixed mixed = ByOffsets<SanadMixed>("Mixed", SanadMixedAttributes.BHID | SanadMixedAttributes.Hokm, list => (DelNotifySanadMixed)list.Add, "3\t1_1\t2,1\t100\t1")[0];
             Assert.Equal(new object[] { null, "1_1", HokmType.Hasan }, new object[] { mixed.SanadID, mixed.BHID, mixed.Hokm });
@@ -104,6 +105,7 @@ namespace DALFS.Tests
             var bookClusters = ByOffsets<Cluster>("BookCluster", ClusterAttributes.All, list => (DelNotifyBookCluster)list.Add, "1\t100\t3\t1_1\t5", "1\t101\t2\t1_2");
             Assert.Equal(new[] { "100_5", "101" }, bookClusters.Select(item => item.TarafID));
             Assert.Equal("1", ByOffsets<Cluster>("BookCluster", ClusterAttributes.BookID, list => (DelNotifyBookCluster)list.Add, "1\t100\t3\t1_1")[0].BookID);
+            Assert.Equal("1_1", ByOffsets<Cluster>("BookCluster", ClusterAttributes.BHID, list => (DelNotifyBookCluster)list.Add, "1\t100\t3\t1_1")[0].BHID);
         }
 
         [Fact]
@@ -131,6 +133,9 @@ namespace DALFS.Tests
             Assert.Equal(new[] { "الشافعي", "1", "إنما الأعمال بالنيات", "2,1" }, new[] { hadith.Author, hadith.HadithID, hadith.Taraf, hadith.Sanad });
             Book book = Helper.FindRecordByKey(DataPath.BooksTBX, "2", DataPath.Books_IDIndexFile).ToBook('\t');
             Assert.Equal(new object[] { "مخطوط", 0 }, new object[] { book.IsPrinted, book.HadithCount });
+            // a record shorter than the fields that are read
+            Assert.Null("3\tكتاب\tمؤلف\t300\t1".ToBook('\t'));
+            Assert.Null("1_1\t10\t100\t5\t".ToHadith('\t', 0).BookID);
             Assert.Equal("إنما الأعمال بالنيات", Helper.TarafHadithMarfo3ByID("10"));
             Assert.Equal("صحيح", Helper.HokmTextByHokmID("1"));
         }
@@ -193,6 +198,7 @@ namespace DALFS.Tests
             TBLOperations.FindRecordBySingleLevel(TestData.File("Table2.tbl"), "ب", TestData.File("Table2.ind"), 0, rows.Add);
             TBLOperations.FindRecords(TestData.File("Table2.tbl"), "أ", TestData.File("Table2.ind"), 0, rows.Add);
             Assert.Equal(new[] { "2\tب", "1\tأ" }, rows);
+            DALFS.Stubs.DataWriter.WriteTable(TestData.File("Table2.tbl"), new[] { "1\tأ", "2\tب" }, 1);
             Assert.False(TBLOperations.OpenTBL(TestData.File("Missing.tbl"), rows.Add));
         }
 

@@ -12,7 +12,8 @@ namespace DALFS
 
         public static void FindRecords(string TBLFileName, string searchPattern, string indexFileName, int fieldIndex, del_Notify delNotify)
         {
-            BinaryReader reader = new BinaryReader(new FileStream(TBLFileName, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8);
+            using (BinaryReader reader = new BinaryReader(new FileStream(TBLFileName, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8))
+            {
             System.Collections.SortedList Lens = new System.Collections.SortedList();
             // the array to hold the length of each row of the array
             int rowLength = 1;
@@ -49,11 +50,13 @@ namespace DALFS
                 string record = encoding.GetString(bytes).Replace("\0", "");
                 delNotify(record);
             }
+            }
         }
 
         public static void FindRecordBySingleLevel(string TBLFileName, string searchPattern, string indexFileName, int fieldIndex, del_Notify delNotify)
         {
-            BinaryReader reader = new BinaryReader(new FileStream(TBLFileName, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8);
+            using (BinaryReader reader = new BinaryReader(new FileStream(TBLFileName, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8))
+            {
             System.Collections.SortedList Lens = new System.Collections.SortedList();
             // the array to hold the length of each row of the array
             int rowLength = 1;
@@ -89,6 +92,7 @@ namespace DALFS
                 // Convert the bytes in to string and remove all null characters
                 string record = encoding.GetString(bytes).Replace("\0", "");
                 delNotify(record);
+            }
             }
         }
 
@@ -206,7 +210,8 @@ namespace DALFS
             StringCollection ret = new StringCollection();
             int arr = 0;
 
-            StreamReader BR = new StreamReader(FilePath, Encoding.UTF8);
+            // Latin-1 reads each byte as one char, so that a block turns back into the same bytes below
+            StreamReader BR = new StreamReader(FilePath, Encoding.GetEncoding(28591));
             string Width = BR.ReadLine();
             string[] arrWidth = Width.Split('\t');
             arr = int.Parse(arrWidth[1]);
@@ -330,7 +335,7 @@ namespace DALFS
                 return string.Empty;
 
             UTF8Encoding utf8Encode = new UTF8Encoding();
-            BinaryReader br = new BinaryReader(new FileStream(FilePath, FileMode.Open), Encoding.UTF8);
+            BinaryReader br = new BinaryReader(new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8);
             br.BaseStream.Position = position * Line_Width;
             string[] rec = utf8Encode.GetString(br.ReadBytes(Line_Width)).Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
             br.Close();
@@ -352,7 +357,7 @@ namespace DALFS
             int tabInd = -1;  // the first ind of the table
 
             //Reading the First line of the file that contain Width and LineCount
-            BinaryReader br = new BinaryReader(new FileStream(indexFilePath, FileMode.Open), Encoding.UTF8);
+            BinaryReader br = new BinaryReader(new FileStream(indexFilePath, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8);
             string[] arr = br.ReadString().Trim().Split('\t');
             lineCount = int.Parse(arr[0].Trim());
             Line_Width = int.Parse(arr[1].Trim());

@@ -139,7 +139,7 @@ namespace DALFS
                                 Offsets.Add(Int32.Parse(strParts[1]));
                                 break;
                             }
-                            else if (i == 1) return null;
+                            else if (i == 1) return Offsets;
                             breakForLoop = true;
                             break;
                         case FileLookupType.StartsWith:
@@ -187,7 +187,7 @@ namespace DALFS
                             byteInfo.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
                             break;
                         }
-                        else if (i == 1) return null;
+                        else if (i == 1) return new List<int>();
                         breakForLoop = true;
                         break;
                     case FileLookupType.StartsWith:

@@ -110,7 +110,7 @@ namespace DALFS
                 }
                 else
                 {
-                    Start = End = lowerPart;  // تعیین پیمایش آغاز و پایان
+                    End = lowerPart;  // تعیین پیمایش پایان: an earlier record may match too
                 }
             }
             if (Start == End)

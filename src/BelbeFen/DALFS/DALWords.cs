@@ -350,7 +350,7 @@ namespace DALFS
         public static Mo3gamWord ToMo3gamWord(this string currentLine, char charSeparator, int offset, Mo3gamWordAttributes Mo3gamWordAttributes)
         {
             string[] arrLine = currentLine.Split(charSeparator);
-            if (arrLine.Length < 6) return null;
+            if (arrLine.Length < 7) return null;
             switch (Mo3gamWordAttributes)
             {
                 case Mo3gamWordAttributes.Root:
@@ -440,7 +440,7 @@ namespace DALFS
         {
             if (string.IsNullOrEmpty(currentRecord)) return null;
             string[] arrLine = currentRecord.Split(charSeparator);
-            if (arrLine.Length < 5) return new Hadith();
+            if (arrLine.Length < 6) return new Hadith();
             string bookID = arrLine[0];
             string[] arrBHID = bookID.Split('_');
 
@@ -473,7 +473,7 @@ namespace DALFS
         public static Book ToBook(this string currentLine, char charSeparator)
         {
             string[] arrLine = currentLine.Split(charSeparator);
-            if (arrLine.Length < 5) return null;
+            if (arrLine.Length < 14) return null;
             string IsPrinted = "";
             if (arrLine[4].Trim() == "1") IsPrinted = "مطبوع"; else IsPrinted = "مخطوط";
 
@@ -551,7 +551,7 @@ namespace DALFS
                 case ClusterAttributes.MokararatCount:
                     return new Cluster() { MokararatCount = arrLine[2] == "" ? 0 : int.Parse(arrLine[2]) };
                 case ClusterAttributes.BHID:
-                    return new Cluster() { TarafID = arrLine[3] };
+                    return new Cluster() { BHID = arrLine[3] };
                 case ClusterAttributes.Offset:
                     return new Cluster() { Offset = offset };
             }
