@@ -31,7 +31,7 @@ namespace DALFS.Tests
             Assert.Equal(offset.ToString(), TernarySearch.CompareStringTernary("2", 0, DataPath.Books_IDIndexFile));
 
             int width = 0;
-            Assert.Equal(2, IndexFile.ReadBinaryHeader(DataPath.Books_IDIndexFile, ref width));
+            Assert.Equal(3, IndexFile.ReadBinaryHeader(DataPath.Books_IDIndexFile, ref width));
             string[] lines = IndexFile.GetAllLine(DataPath.Books_IDIndexFile);
             Assert.Equal("2\t" + offset, lines[1].Trim());
             Assert.Equal(lines[1], IndexFile.GetLineAtOffset(2, DataPath.Books_IDIndexFile, width));

@@ -44,11 +44,11 @@ namespace DALFS.Tests
         public void GreaterLesserAndRange()
         {
             string books = DataPath.Books_IDIndexFile, clusters = TestData.File("Hadith_Cluster.ind");
-            int one = SingleIndexFile.OffsetOfKey("1", books), two = SingleIndexFile.OffsetOfKey("2", books);
-            Assert.Equal(new[] { two }, Helper.OffsetsByIndexKey(books, "1", FileLookupType.Greater, IndexingLevel.Single));
+            int one = SingleIndexFile.OffsetOfKey("1", books), two = SingleIndexFile.OffsetOfKey("2", books), three = SingleIndexFile.OffsetOfKey("3", books);
+            Assert.Equal(new[] { two, three }, Helper.OffsetsByIndexKey(books, "1", FileLookupType.Greater, IndexingLevel.Single));
             Assert.Equal(new[] { one }, Helper.OffsetsByIndexKey(books, "2", FileLookupType.Lesser, IndexingLevel.Single));
             Assert.Empty(Helper.OffsetsByIndexKey(books, "1", FileLookupType.Lesser, IndexingLevel.Single));
-            Assert.Equal(new[] { one, two }, Helper.OffsetsByIndexKeys(books, new[] { "0", "5" }, FileLookupType.Range, IndexingLevel.Single));
+            Assert.Equal(new[] { one, two, three }, Helper.OffsetsByIndexKeys(books, new[] { "0", "5" }, FileLookupType.Range, IndexingLevel.Single));
             Assert.Null(Helper.OffsetsByIndexKeys(books, new[] { "0", "1", "5" }, FileLookupType.Range, IndexingLevel.Single));
 
             Assert.Single(Helper.OffsetsByIndexKey(clusters, "100", FileLookupType.Greater, IndexingLevel.Multi));
@@ -64,7 +64,7 @@ namespace DALFS.Tests
             Assert.Equal(Helper.OffsetsByIndexKey(clusters, "101", FileLookupType.ExactMatch, IndexingLevel.Multi),
                 Helper.OffsetsByIndexKey(clusters, "01", FileLookupType.ContainsMatch, IndexingLevel.Multi));
             Assert.Equal(new[] { SingleIndexFile.OffsetOfKey("2", books) }, Helper.OffsetsByIndexKey(books, "2", FileLookupType.StartsWith, IndexingLevel.Single));
-            Assert.Equal(2, Helper.OffsetsByIndexKey(books, "", FileLookupType.ContainsMatch, IndexingLevel.Single).Count);
+            Assert.Equal(3, Helper.OffsetsByIndexKey(books, "", FileLookupType.ContainsMatch, IndexingLevel.Single).Count);
             Assert.Single(Helper.OffsetsByIndexKeys(books, new[] { "9", "2" }, FileLookupType.ContainsMatch, IndexingLevel.Single));
             Assert.Equal(3, Helper.OffsetsByIndexKeys(clusters, new[] { "0" }, FileLookupType.ContainsMatch, IndexingLevel.Multi).Count);
             // StartsWith of several keys keeps the index keys that one of them starts with
@@ -134,7 +134,8 @@ namespace DALFS.Tests
             Book book = Helper.FindRecordByKey(DataPath.BooksTBX, "2", DataPath.Books_IDIndexFile).ToBook('\t');
             Assert.Equal(new object[] { "مخطوط", 0 }, new object[] { book.IsPrinted, book.HadithCount });
             // a record shorter than the fields that are read
-            Assert.Null("3\tكتاب\tمؤلف\t300\t1".ToBook('\t'));
+            Assert.Null(Helper.FindRecordByKey(DataPath.BooksTBX, "3", DataPath.Books_IDIndexFile).ToBook('\t'));
+            Assert.Null("3_1".ToSanadHadith().BookName);
             Assert.Null("1_1\t10\t100\t5\t".ToHadith('\t', 0).BookID);
             Assert.Equal("إنما الأعمال بالنيات", Helper.TarafHadithMarfo3ByID("10"));
             Assert.Equal("صحيح", Helper.HokmTextByHokmID("1"));

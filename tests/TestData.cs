@@ -53,7 +53,7 @@ namespace DALFS.Tests
         {
             Write("Books", "Books_ID", 0, false,
                 "1\tصحيح البخاري\tالبخاري\t256\t1\t1\t\t9\tدار طوق النجاة\tبيروت\t1\t\t\t1422",
-                "2\tمسند الشافعي\tالشافعي\t204\t0\t2\t\t1\t\t\t\t\t\t");
+                "2\tمسند الشافعي\tالشافعي\t204\t0\t2\t\t1\t\t\t\t\t\t", "3\tكتاب\tمؤلف\t300\t1");
             DataWriter.WriteSingleIndex(DataPath.Book_HadithPageNumberFile("1"), new[] { "1_1", "1_2" }, new[] { 0, 0 });
             HadithOffsets = Write("Hadith", "Hadith_BHID", 0, false, "1_1\t10\t100\t5\t\t0", "1_2\t11\t101\t\t\t", "2_1\t10\t100\t7\tإحالة\t2");
             DataWriter.WriteMultiIndex(File("Hadith_Cluster.ind"), new[] { "100", "101", "100" }, HadithOffsets);

@@ -415,6 +415,7 @@ namespace DALFS
                 Helper.FindTypedRecordsByKey(DataPath.BooksTBX, arrBHID[0], DataPath.Books_IDIndexFile, FileLookupType.EqualsAny, default(IndexingLevel), null,
                     (DelNotifyBook)delegate(Book currentBook)
                     {
+                        if (currentBook == null) return;
                         hadith.BookName = currentBook.BookName;
                         hadith.Author = currentBook.Author;
                         hadith.DeathDate = currentBook.DeathDate;
