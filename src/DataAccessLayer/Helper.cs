@@ -89,8 +89,8 @@ namespace DALFS
                     string[] parts = byteInfo.Split(',');
                     string offokFilePath = indexFilePath.Replace(".ind", ".ofk");
                     long read_position = Int64.Parse(parts[0]);
-                    int bolck_length = Int32.Parse(parts[1]);
-                    int[] Offsets = OffokFile.ReadOffsetsAtPosition(offokFilePath, read_position, bolck_length);
+                    int blockLength = Int32.Parse(parts[1]);
+                    int[] Offsets = OffokFile.ReadOffsetsAtPosition(offokFilePath, read_position, blockLength);
 
                     return new List<int>(Offsets);
                 }
@@ -103,9 +103,9 @@ namespace DALFS
             using (BinaryReader sr = new BinaryReader(new FileStream(indexFilePath, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8))
             {
             string init = sr.ReadString().Trim();
-            string[] eerax_parts = init.Split('\t');
-            int lines = Int32.Parse(eerax_parts[0].Trim());
-            int eerax_length = Int32.Parse(eerax_parts[1].Trim());
+            string[] headerParts = init.Split('\t');
+            int lines = Int32.Parse(headerParts[0].Trim());
+            int lineWidth = Int32.Parse(headerParts[1].Trim());
             UTF8Encoding encoding = new UTF8Encoding();
 
             string[] strParts = null;
@@ -116,8 +116,8 @@ namespace DALFS
                 List<int> Offsets = new List<int>();
                 for (int i = 1; i <= lines; i++)
                 {
-                    sr.BaseStream.Position = i * eerax_length;
-                    string str = encoding.GetString(sr.ReadBytes(eerax_length));
+                    sr.BaseStream.Position = i * lineWidth;
+                    string str = encoding.GetString(sr.ReadBytes(lineWidth));
 
                     strParts = str.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -159,8 +159,8 @@ namespace DALFS
             Dictionary<int, int> byteInfo = new Dictionary<int, int>();         
             for (int i = 1; i <= lines; i++)
             {
-                sr.BaseStream.Position = i * eerax_length;
-                string str = encoding.GetString(sr.ReadBytes(eerax_length));
+                sr.BaseStream.Position = i * lineWidth;
+                string str = encoding.GetString(sr.ReadBytes(lineWidth));
 
                 strParts = str.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -202,8 +202,8 @@ namespace DALFS
                     break;
             }
 
-            string offokFilePath1 = indexFilePath.Replace(".ind", ".ofk");
-            return OffokFile.ReadOffsetsAtPositions(offokFilePath1, byteInfo);
+            string offokFilePath = indexFilePath.Replace(".ind", ".ofk");
+            return OffokFile.ReadOffsetsAtPositions(offokFilePath, byteInfo);
             }
         }
 
@@ -227,8 +227,8 @@ namespace DALFS
                         string[] parts = byteInfo.Split(',');
                         string offokFilePath = indexFilePath.Replace(".ind", ".ofk");
                         long read_position = Int32.Parse(parts[0]);
-                        int bolck_length = Int32.Parse(parts[1]);
-                        int[] Offsets = OffokFile.ReadOffsetsAtPosition(offokFilePath, read_position, bolck_length);
+                        int blockLength = Int32.Parse(parts[1]);
+                        int[] Offsets = OffokFile.ReadOffsetsAtPosition(offokFilePath, read_position, blockLength);
 
                         list.AddRange(Offsets);
                         continue;
@@ -245,9 +245,9 @@ namespace DALFS
             using (BinaryReader sr = new BinaryReader(new FileStream(indexFilePath, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8))
             {
             string init = sr.ReadString().Trim();
-            string[] eerax_parts = init.Split('\t');
-            int lines = Int32.Parse(eerax_parts[0].Trim());
-            int eerax_length = Int32.Parse(eerax_parts[1].Trim());
+            string[] headerParts = init.Split('\t');
+            int lines = Int32.Parse(headerParts[0].Trim());
+            int lineWidth = Int32.Parse(headerParts[1].Trim());
             UTF8Encoding encoding = new UTF8Encoding();
 
             string[] strParts = null;
@@ -257,8 +257,8 @@ namespace DALFS
             {    //Its a TDB-File- Single Value Index        
                 for (int i = 1; i <= lines; i++)
                 {
-                    sr.BaseStream.Position = i * eerax_length;
-                    string str = encoding.GetString(sr.ReadBytes(eerax_length));
+                    sr.BaseStream.Position = i * lineWidth;
+                    string str = encoding.GetString(sr.ReadBytes(lineWidth));
 
                     strParts = str.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -285,11 +285,11 @@ namespace DALFS
             }
 
             //it's a DBREC Multi-value file
-            Dictionary<int, int> byteInfo1 = new Dictionary<int, int>();          
+            Dictionary<int, int> byteInfo = new Dictionary<int, int>();          
             for (int i = 1; i <= lines; i++)
             {
-                sr.BaseStream.Position = i * eerax_length;
-                string str = encoding.GetString(sr.ReadBytes(eerax_length));
+                sr.BaseStream.Position = i * lineWidth;
+                string str = encoding.GetString(sr.ReadBytes(lineWidth));
 
                 strParts = str.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
  
@@ -299,7 +299,7 @@ namespace DALFS
                         if (Extensions.ContainsAny(strParts[0], keys, out matchIndex))
                         {
                             offsetParts = strParts[1].Split(',');
-                            byteInfo1.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
+                            byteInfo.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
                         }
                         break;
                     case FileLookupType.Range:
@@ -309,30 +309,30 @@ namespace DALFS
                             Int32.Parse(strParts[0]) <= Int32.Parse(keys[1]))
                         {
                             offsetParts = strParts[1].Split(',');
-                            byteInfo1.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
+                            byteInfo.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
                         }
                         break;
                     case FileLookupType.StartsWith:
                         if (keys.StartsWithPartially(strParts[0]))
                         {
                             offsetParts = strParts[1].Split(',');
-                            byteInfo1.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
+                            byteInfo.Add(Int32.Parse(offsetParts[0]), Int32.Parse(offsetParts[1]));
                         }
                         break;
                 }
             }
 
-            string offokFilePath1 = indexFilePath.Replace(".ind", ".ofk");
-            return OffokFile.ReadOffsetsAtPositions(offokFilePath1, byteInfo1);
+            string offokFilePath = indexFilePath.Replace(".ind", ".ofk");
+            return OffokFile.ReadOffsetsAtPositions(offokFilePath, byteInfo);
             }
         }
 
 
         public static string TarafHadithMarfo3ByBHID(string BHID) {
-            string tarafID = Helper.FindRecordByKey(DataPath.HadithTBX, BHID, DataPath.Hadith_BHIDIndexFile, 0, IndexingLevel.Single);
-            if (tarafID == "") return "";
+            string hadithRecord = Helper.FindRecordByKey(DataPath.HadithTBX, BHID, DataPath.Hadith_BHIDIndexFile, 0, IndexingLevel.Single);
+            if (hadithRecord == "") return "";
 
-            string taraf_MarfoID = tarafID.Split('\t')[1];
+            string taraf_MarfoID = hadithRecord.Split('\t')[1];
             if (taraf_MarfoID == "") return "";
 
             return TarafHadithMarfo3ByID(taraf_MarfoID);
