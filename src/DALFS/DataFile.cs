@@ -18,11 +18,11 @@ namespace DALFS
 
             using (BinaryReader br = new BinaryReader(new FileStream(dataFileName, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8))
             {
-                Int64 Lgt0 = br.BaseStream.Length;
+                Int64 fileLength = br.BaseStream.Length;
                 if (delGeneral is DelNotifyLine)
                 {
                     DelNotifyLine delLine = (DelNotifyLine)delGeneral;
-                    while (br.BaseStream.Position < Lgt0)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         delLine(br.ReadString());
                     }
@@ -32,7 +32,7 @@ namespace DALFS
                     DelNotifyAlemAqwal delAlemAqwal = (DelNotifyAlemAqwal)delGeneral;
                     AlemQawlDetails drAlemQawl = null;
 
-                    while (br.BaseStream.Position < Lgt0)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         int fileOffset = (int)br.BaseStream.Position;
                         AlemQawlAttributes enm = (AlemQawlAttributes)objContents;
@@ -251,13 +251,13 @@ namespace DALFS
             {
                 string str = "";
                 int fileOffset;
-                Int64 LL = br.BaseStream.Length;
+                Int64 fileLength = br.BaseStream.Length;
                 
                 if (delGeneral is DelNotifyLine)
                 {
                     DelNotifyLine delLine = (DelNotifyLine)delGeneral;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         str = br.ReadString();
                         if(!keys.Contains(str.Split('\t')[fieldIdx])) 
@@ -272,7 +272,7 @@ namespace DALFS
                     AlemQawlDetails drAlemQawl = null;
                     int lookIdx = -1;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         fileOffset = (int)br.BaseStream.Position;
                         str = br.ReadString();
@@ -300,7 +300,7 @@ namespace DALFS
                     Alem rdAlem = null;
                     int lookIdx = -1;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         fileOffset = (int)br.BaseStream.Position;
                         str = br.ReadString();
@@ -328,7 +328,7 @@ namespace DALFS
                     Aya ayaItem = null;
                     int lookIdx = -1;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         fileOffset = (int)br.BaseStream.Position;
                         str = br.ReadString();
@@ -356,7 +356,7 @@ namespace DALFS
                     Aya ayaItem = null;
                     int lookIdx = -1;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         fileOffset = (int)br.BaseStream.Position;
                         str = br.ReadString();
@@ -384,7 +384,7 @@ namespace DALFS
                     Hadith oHadith = null;
                     int lookIdx = -1;
 
-                    while (br.BaseStream.Position < LL)
+                    while (br.BaseStream.Position < fileLength)
                     {
                         fileOffset = (int)br.BaseStream.Position;
                         str = br.ReadString();

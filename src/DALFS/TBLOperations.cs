@@ -130,8 +130,8 @@ namespace DALFS
             {
                 // recieves the bytes
                 byte[] bytes = new byte[rowLength];
-                long S = reader.BaseStream.Length;
-                for (int j = 0; j < S; j += rowLength)
+                long fileLength = reader.BaseStream.Length;
+                for (int j = 0; j < fileLength; j += rowLength)
                 {
                     bytes = reader.ReadBytes(rowLength);
                     delNotify(encoding.GetString(bytes).Replace("\0", ""));
@@ -208,15 +208,15 @@ namespace DALFS
         {
             int BUFFER_SIZE = 1024 * 1024 * 15 / 2;
             StringCollection ret = new StringCollection();
-            int arr = 0;
+            int lineWidth = 0;
 
             // Latin-1 reads each byte as one char, so that a block turns back into the same bytes below
             StreamReader BR = new StreamReader(FilePath, Encoding.GetEncoding(28591));
             string Width = BR.ReadLine();
             string[] arrWidth = Width.Split('\t');
-            arr = int.Parse(arrWidth[1]);
+            lineWidth = int.Parse(arrWidth[1]);
 
-            int LinesPerBlock = BUFFER_SIZE / arr;
+            int LinesPerBlock = BUFFER_SIZE / lineWidth;
             int LinesCounter = 0;
             string LN = "";
             int found = 0;
@@ -227,9 +227,9 @@ namespace DALFS
                 try
                 {
                     Char[] Blocks = null;
-                    Blocks = new Char[arr * LinesPerBlock];
+                    Blocks = new Char[lineWidth * LinesPerBlock];
 
-                    readCount = BR.ReadBlock(Blocks, 0, arr * LinesPerBlock);
+                    readCount = BR.ReadBlock(Blocks, 0, lineWidth * LinesPerBlock);
 
                     Byte[] B_Array = null;
                     B_Array = new Byte[readCount];
@@ -281,42 +281,42 @@ namespace DALFS
         /// <returns>position of the row of the key</returns>
         private static int Ternary_Search(int Start, int End, TernaryProperties prop)
         {
-            string Least = "";
-            int Least_Difference = 0;
-            int Greater_Difference = 0;
-            int Most = 0;
+            string target = "";
+            int parts = 0;
+            int upperPart = 0;
+            int lowerPart = 0;
             while (Start < End)
             {
-                Least_Difference = (End - Start) / 3;
-                Most = Start + Least_Difference;
-                Least = Get_Position(Most, prop.FilePath, prop.LineLength).Trim();
+                parts = (End - Start) / 3;
+                lowerPart = Start + parts;
+                target = Get_Position(lowerPart, prop.FilePath, prop.LineLength).Trim();
 
-                if (!(string.CompareOrdinal(prop.SearchPattern, Least) > 0))
+                if (!(string.CompareOrdinal(prop.SearchPattern, target) > 0))
                 {
-                    End = Most;
+                    End = lowerPart;
                     continue;
                 }
                 else
                 {
-                    Greater_Difference = Most + Least_Difference;
-                    Least = Get_Position(Greater_Difference, prop.FilePath, prop.LineLength).Trim();
-                    if (!(string.CompareOrdinal(prop.SearchPattern, Least) > 0))
+                    upperPart = lowerPart + parts;
+                    target = Get_Position(upperPart, prop.FilePath, prop.LineLength).Trim();
+                    if (!(string.CompareOrdinal(prop.SearchPattern, target) > 0))
                     {
-                        Start = Most + 1;
-                        End = Greater_Difference;
+                        Start = lowerPart + 1;
+                        End = upperPart;
                         continue;
                     }
                     else
                     {
-                        Start = Greater_Difference + 1;
+                        Start = upperPart + 1;
                         continue;
                     }
                 }
             }
             if (Start == End)
-                Least = Get_Position(Start, prop.FilePath, prop.LineLength).Trim();
+                target = Get_Position(Start, prop.FilePath, prop.LineLength).Trim();
 
-            if (string.CompareOrdinal(prop.SearchPattern, Least) == 0)
+            if (string.CompareOrdinal(prop.SearchPattern, target) == 0)
                 return Start;
             else
                 return -1;
