@@ -388,11 +388,11 @@ namespace DALFS
                 rawy = Helper.FindRecordByKey(DataPath.RawyTBX, ID, DataPath.Rawy_IDIndexFile).ToRawy();
                 lstRawy.Add(rawy);
                 }
-                int x = -1;
-                if (!int.TryParse(arrLine[4], out x)) x = -1;
+                int hokm = -1;
+                if (!int.TryParse(arrLine[4], out hokm)) hokm = -1;
             
               
-            return new Sanad() { SanadID = int.Parse(arrLine[0]), Rowah = lstRawy, Offset = offset, Hokm = x};
+            return new Sanad() { SanadID = int.Parse(arrLine[0]), Rowah = lstRawy, Offset = offset, Hokm = hokm};
         }
 
 
@@ -620,9 +620,9 @@ namespace DALFS
             return TorokRowaya.UnKnown;
         }
 
-        private static string ToWasfRotba(this string torokRowaya)
+        private static string ToWasfRotba(this string rotba)
         {
-            switch (torokRowaya)
+            switch (rotba)
             {
                 case "1":
                     return "صحابي";
