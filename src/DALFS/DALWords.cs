@@ -96,8 +96,7 @@ namespace DALFS
         {
             try
             {
-                string Comparerline = TernarySearch.CompareStringTernary(searchPattern, 0, indexFilePath).Replace("\0", "");
-                return Comparerline;
+                return TernarySearch.CompareStringTernary(searchPattern, 0, indexFilePath).Replace("\0", "");
             }
             catch { }
             return "";
@@ -412,7 +411,7 @@ namespace DALFS
             {
                 hadith.BookID = arrBHID[0];
 
-                Helper.FindTypedRecordsByKey(DataPath.BooksTBX, arrBHID[0], DataPath.Books_IDIndexFile, FileLookupType.EqualsAny, default(IndexingLevel), null,
+                Helper.FindTypedRecordsByKey(DataPath.BooksTBX, arrBHID[0], DataPath.Books_IDIndexFile, FileLookupType.EqualsAny, IndexingLevel.Single, null,
                     (DelNotifyBook)delegate(Book currentBook)
                     {
                         if (currentBook == null) return;
@@ -424,7 +423,7 @@ namespace DALFS
                     );
             }             
             hadith.HadithID = arrBHID[1];
-            Helper.FindTypedRecordsByKey(DataPath.HadithTBX, BHID, DataPath.Hadith_BHIDIndexFile, FileLookupType.EqualsAny, default(IndexingLevel), null,
+            Helper.FindTypedRecordsByKey(DataPath.HadithTBX, BHID, DataPath.Hadith_BHIDIndexFile, FileLookupType.EqualsAny, IndexingLevel.Single, null,
                 (DelNotifyHadith)delegate(Hadith currentHadith)
                 {
                     hadith.Taraf = Helper.TarafHadithMarfo3ByBHID(BHID);

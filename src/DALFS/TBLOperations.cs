@@ -34,7 +34,6 @@ namespace DALFS
                 }
                 rowLength = (int)Lens.GetByIndex(Lens.Count - 1);
             }
-            string compressedIndexFilePath = indexFileName.Replace(".ofk", ".ind");
             int[] indeceis = GetIdecies(searchPattern, fieldIndex, indexFileName);
             if (indeceis == null)
                 return;
@@ -77,7 +76,6 @@ namespace DALFS
                 }
                 rowLength = (int)Lens.GetByIndex(Lens.Count - 1);
             }
-            string compressedIndexFilePath = indexFileName.Replace(".ofk", ".ind");
             int[] indecies = GetIdecies(searchPattern, fieldIndex, indexFileName);
             if (indecies == null)
                 return;
@@ -184,10 +182,8 @@ namespace DALFS
         private static int[] ExtractTBLOffsets(string CompressedFilePath, int offset, int rowCount)
         {
             byte[] bytes = new byte[rowCount * 32];
-            StringBuilder offsetCSV;
             using (BinaryReader br = new BinaryReader(new FileStream(CompressedFilePath, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.UTF8, false))
             {
-                offsetCSV = new StringBuilder();
                 br.BaseStream.Position = offset;
                 bytes = br.ReadBytes(rowCount * 32);
             }

@@ -40,7 +40,7 @@ namespace DALFS {
                     reader.Close();
                     return Parts[1];
                 } finally {
-                    if(files != null) ((IDisposable)files).Dispose();
+                    if(files != null) files.Dispose();
                 }
             } else {
                 return "";
@@ -50,7 +50,6 @@ namespace DALFS {
 
         public static int CompareStringFirstTernary(string searchPattern, int columnIndex, string indexFilePath) {
             int lineLength = 0;
-            int Result = -1;
 
             int totalLines = IndexFile.ReadBinaryHeader(indexFilePath, ref lineLength);
 
@@ -116,7 +115,6 @@ namespace DALFS {
             string target = "";
             int parts = 0;
             int lowerPart = 0;
-            int upperPart = 0;
 
             while(Start + 1 < End)
             {
